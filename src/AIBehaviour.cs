@@ -87,7 +87,7 @@ public class AIBehaviour : MonoBehaviour {
 		while (locked) {
 			yield return null; 
 
-			if (GameManager.instance.myGameState == GameManager.GameState.Play) {
+			if (GameManager.instance.myGameState == GameManager.GameState.Playing) {
 
 				// Retargets when the target is gone, dead, or out of attack range. The 0.1 s wait
 				// limits how often the tag search runs.
@@ -128,7 +128,7 @@ public class AIBehaviour : MonoBehaviour {
 		while (locked) {
 
             
-			if (GameManager.instance.myGameState == GameManager.GameState.Play) {
+			if (GameManager.instance.myGameState == GameManager.GameState.Playing) {
 
                 transform.LookAt(target);
 

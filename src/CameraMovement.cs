@@ -23,7 +23,7 @@ public class CameraMovement : MonoBehaviour
         transform.Translate(new Vector3(horInput*0.6f, 0f, verInput*0.6f));
 
         //limit camera movement by game state
-        if (GameManager.instance.myGameState == GameManager.GameState.Play) {
+        if (GameManager.instance.myGameState == GameManager.GameState.Playing) {
             // During play, height can range from 3.5 to 25. Otherwise it stays fixed at 17. X and
             // z always stay within ±30.
             transform.position = new Vector3 (Mathf.Clamp (transform.position.x, -30, 30), Mathf.Clamp (transform.position.y, 3.5f, 25),

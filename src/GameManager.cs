@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Runs one battle scene. PlayerPrefs "missions" == 1 selects mission mode; any other value selects
