@@ -119,7 +119,7 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
 
     #region IRewardedVideoAdListener implementation
     public void onRewardedVideoLoaded() {}
-	public void onRewardedVideoFailedToLoad() {}
+	public void onRewardedVideoFailedToLoad() { failedload = true; }
     public void onRewardedVideoShown() { print("Video shown"); }
     public void onRewardedVideoClosed(bool finished) { print("Video closed"); }
 	public void onRewardedVideoFinished(int amount,string name) { 

@@ -577,7 +577,7 @@ public class GameManager : MonoBehaviour {
                 {
                 GameObject.Find("healsfx").GetComponent<AudioSource>().Play();
                     GameObject[] playerunits = GameObject.FindGameObjectsWithTag("Player");
-					GameObject g = Instantiate(heallight, playerunits[1].transform.position, Quaternion.identity);
+					GameObject g = Instantiate(heallight, playerunits[0].transform.position, Quaternion.identity);
 					Destroy(g, 3.5f);
 				foreach (GameObject player in playerunits)
                     {
