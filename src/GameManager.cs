@@ -616,12 +616,11 @@ public class GameManager : MonoBehaviour {
 			// No new mission unlocks once "currentMission" reaches the last index.
 			if (missions.Length - 1 > PlayerPrefs.GetInt("currentMission"))
 			{
-				// The index is raised before the payout, so the first clear of the newest mission
-				// pays for the next index. For index 2 that is 20 + 3*4 = 32 gems.
+				// The first clear of the newest mission unlocks the next one. Every win pays for the
+				// mission's own index: for index 2 that is 20 + 2*4 = 28 gems.
 				if (currentMis+1 > PlayerPrefs.GetInt("currentMission"))
 				{
 					
-						++currentMis;
 						Debug.Log(currentMis);
 						PlayerPrefs.SetInt("currentMission", PlayerPrefs.GetInt("currentMission") + 1);
 						diamonds += 20+currentMis*4;
