@@ -152,12 +152,12 @@ namespace UnityEngine
 
         internal override void Step(float seconds)
         {
-            velocity += Physics.gravity * seconds;
-            transform.position += velocity * seconds;
             var before = inside;
             inside = Object.FindObjectsOfType<Collider>().Where(c => c.gameObject != gameObject && c.Contains(transform.position)).ToList();
             foreach (var c in inside)
                 if (!before.Contains(c)) Engine.SendAll(gameObject, "OnTriggerEnter", c);
+            velocity += Physics.gravity * seconds;
+            transform.position += velocity * seconds;
         }
     }
 
