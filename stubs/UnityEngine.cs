@@ -191,16 +191,14 @@ namespace UnityEngine
                 }
             foreach (var c in live) if (c.live && Enabled(c)) Send(c, "Update");
             foreach (var r in running)
-                if (routines.Contains(r) && (r.owner == null || r.due <= Time.time))
-                {
-                    if (r.owner == null) routines.Remove(r);
-                    else Resume(r);
-                }
+                if (r.owner == null) routines.Remove(r);
+                else if (r.due <= Time.time && routines.Contains(r)) Resume(r);
             foreach (var i in invokes.ToArray())
-                if (i.owner == null || i.due <= Time.time)
+                if (i.owner == null) invokes.Remove(i);
+                else if (i.due <= Time.time)
                 {
                     invokes.Remove(i);
-                    if (i.owner != null) Send(i.owner, i.name);
+                    Send(i.owner, i.name);
                 }
             foreach (var c in live) if (c.live && Enabled(c)) Send(c, "LateUpdate");
             foreach (var p in pending.ToArray())
@@ -252,8 +250,11 @@ namespace UnityEngine
                         if (!on) routines.RemoveAll(r => r.owner == c);
                         else
                         {
-                            if (!c.awoken) Send(c, "Awake");
-                            c.awoken = true;
+                            if (!c.awoken)
+                            {
+                                c.awoken = true;
+                                Send(c, "Awake");
+                            }
                             Send(c, "OnEnable");
                         }
                     }
