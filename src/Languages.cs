@@ -157,6 +157,10 @@ public class Languages : MonoBehaviour {
 			{
 				txt.text = "Language";
 			}
+			if (txt.text == "Воины")
+			{
+				txt.text = "Warriors";
+			}
 		}
 	}
 	// Update is called once per frame

@@ -398,9 +398,16 @@ public class GameTests
         Program.Start("sandbox", "rus");
         Assert.Equal("Победа!", Game.WinPanel.GetComponent<Text>().text);
         Assert.Equal("Загрузка...", Game.loadingScreen.GetComponent<Text>().text);
+        // The menu's Warriors label, which this scene lacks.
+        var warriors = new GameObject("Warriors").AddComponent<Text>();
+        warriors.text = "Warriors";
+        Languages.instance.alltexts = Languages.instance.alltexts.Append(warriors).ToArray();
+        Run("lang rus");
+        Assert.Equal("Воины", warriors.text);
 
         Run("lang eng");
         Assert.Equal("Loading...", Game.loadingScreen.GetComponent<Text>().text);
+        Assert.Equal("Warriors", warriors.text);
         Assert.Equal("Победа!", Game.WinPanel.GetComponent<Text>().text);
     }
 
