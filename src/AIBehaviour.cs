@@ -391,7 +391,7 @@ public class AIBehaviour : MonoBehaviour {
 		Vector3 localVelocity = new Vector3 (0f, Vy, Vz);
 		Vector3 gloablVelocity = prefab.transform.TransformVector (localVelocity);
 
-		prefab.GetComponent<Rigidbody> ().velocity = gloablVelocity * 3;
+		prefab.GetComponent<Rigidbody> ().velocity = gloablVelocity;
 
 	}
 

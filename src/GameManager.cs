@@ -222,13 +222,14 @@ public class GameManager : MonoBehaviour {
 				{
 					Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
 					RaycastHit hit;
-					// The raycast reaches only 200 units, and pos is written only on a hit.
+					// The raycast reaches only 200 units, and pos is written only on a hit. A tap that
+					// hits nothing places nothing.
 					if (Physics.Raycast(r, out hit, 200.0f) == true){
 						pos = hit.point;
 					}
 					// The "blocker" tag splits the field. Human units go only on colliders without
 					// it, and orc units only on colliders with it.
-					if (hit.collider.tag != "blocker" && humanspawn)
+					if (hit.collider != null && hit.collider.tag != "blocker" && humanspawn)
 					{
                         if (PlayerPrefs.GetInt("missions") == 1)
                         {
@@ -253,7 +254,7 @@ public class GameManager : MonoBehaviour {
 							}
                         }
                     }
-					else if (hit.collider.tag == "blocker" && !humanspawn)
+					else if (hit.collider != null && hit.collider.tag == "blocker" && !humanspawn)
 					{
 						if (spawntroop != null && orcCurrentMoney >= orcprices[currentTroop] && orcsInField < sandbmaxTroops)
 						{
@@ -595,15 +596,16 @@ public class GameManager : MonoBehaviour {
                     {
                         if(item.GetComponent<AIBehaviour>().health > 0)
                         {
-                        // The break means only the first living enemy takes 300 damage.
+                        // The break means only the first living enemy takes 300 damage, and only it
+                        // costs a charge.
                         item.GetComponent<AIBehaviour>().health -= 300;
 						GameObject gg = Instantiate(killfx, item.transform.position, Quaternion.identity);
 						Destroy(gg, 0.5f);
 						GameObject.Find("dirtexpl").GetComponent<AudioSource>().Play();
+						PlayerPrefs.SetInt("KillOne", PlayerPrefs.GetInt("KillOne") - 1);
 						break;
                         }
                     }
-                    PlayerPrefs.SetInt("KillOne", PlayerPrefs.GetInt("KillOne") - 1);
                 }
 			break;
 		}
