@@ -3,7 +3,7 @@ using UnityEngine.AI;
 using System.Collections;
 
 /// <summary>
-/// Each unit runs three loops (retarget check, movement, attack) that all stop once locked turns
+/// Each unit runs three loops (retarget check, movement, attack) that all stop once running turns
 /// false.
 /// </summary>
 public class AIBehaviour : MonoBehaviour {
@@ -41,7 +41,7 @@ public class AIBehaviour : MonoBehaviour {
 
     float distance = 1000;
 
-   	bool locked = true;
+   	bool running = true;
 
    	IEnumerator check;
    	IEnumerator move;
@@ -54,9 +54,9 @@ public class AIBehaviour : MonoBehaviour {
    	/// </summary>
    	static bool once;
 
-    private void OnEnable(){therest ();}
+    private void OnEnable(){Init ();}
 
-    void therest(){
+    void Init(){
 
     	once = false;
 
@@ -84,7 +84,7 @@ public class AIBehaviour : MonoBehaviour {
 
 	IEnumerator CheckEnemyState(){
 
-		while (locked) {
+		while (running) {
 			yield return null; 
 
 			if (GameManager.instance.myGameState == GameManager.GameState.Playing) {
@@ -106,7 +106,7 @@ public class AIBehaviour : MonoBehaviour {
 
 	IEnumerator AttackRoutine() {
 				
-		while (locked) {
+		while (running) {
 			yield return null;
 			
 			// MoveToEnemy refreshes distance every frame. The wait uses the atkspeed that
@@ -125,7 +125,7 @@ public class AIBehaviour : MonoBehaviour {
 
 	IEnumerator MoveToEnemy() {
 
-		while (locked) {
+		while (running) {
 
             
 			if (GameManager.instance.myGameState == GameManager.GameState.Playing) {
@@ -136,7 +136,7 @@ public class AIBehaviour : MonoBehaviour {
 
 					navAgent.destination = target.position;
 
-				// On death the other two loops stop, and locked ends this one after its yield. The
+				// On death the other two loops stop, and clearing running ends this one after its yield. The
 				// dead flag stops other units from picking this one. The 5 s delay leaves time for
 				// the death animation.
 				if (health <= 0) {
@@ -144,7 +144,7 @@ public class AIBehaviour : MonoBehaviour {
                     StopCoroutine (check);
                     StopCoroutine (attack);
 
-					locked = false;
+					running = false;
 
 					dead = true;
 					animator.Play("death1");
@@ -373,25 +373,24 @@ public class AIBehaviour : MonoBehaviour {
 	/// √(98.1/0.866) ≈ 10.64, Vy ≈ 5.32, Vz ≈ 9.21. The 20–70 angle range keeps sin(2θ) at 0.64 or
 	/// more.
 	/// </summary>
-	void Launch (GameObject prefab){
+	void Launch (GameObject projectile){
 
-		Vector3 fromPos = prefab.transform.position;
 		Vector3 targetPos = target.position;
 
 		// Facing the target first makes local z point at it, so TransformVector turns (0, Vy, Vz)
 		// into a world velocity toward the target.
-		prefab.transform.LookAt (targetPos);
+		projectile.transform.LookAt (targetPos);
 	
 		//launch speed for the given distance and angle
-		float Vx = Mathf.Sqrt (distance * -Physics.gravity.y / (Mathf.Sin (Mathf.Deg2Rad * _angle * 2)));
+		float launchSpeed = Mathf.Sqrt (distance * -Physics.gravity.y / (Mathf.Sin (Mathf.Deg2Rad * _angle * 2)));
 		//split into vertical and forward parts
-		float Vy = Vx * Mathf.Sin(Mathf.Deg2Rad * _angle);
-		float Vz = Vx * Mathf.Cos(Mathf.Deg2Rad * _angle);
+		float Vy = launchSpeed * Mathf.Sin(Mathf.Deg2Rad * _angle);
+		float Vz = launchSpeed * Mathf.Cos(Mathf.Deg2Rad * _angle);
 
 		Vector3 localVelocity = new Vector3 (0f, Vy, Vz);
-		Vector3 gloablVelocity = prefab.transform.TransformVector (localVelocity);
+		Vector3 globalVelocity = projectile.transform.TransformVector (localVelocity);
 
-		prefab.GetComponent<Rigidbody> ().velocity = gloablVelocity;
+		projectile.GetComponent<Rigidbody> ().velocity = globalVelocity;
 
 	}
 
@@ -438,7 +437,7 @@ public class AIBehaviour : MonoBehaviour {
 
 				}
 
-				locked = false;
+				running = false;
 
 				navAgent.isStopped = true;
 
@@ -449,17 +448,17 @@ public class AIBehaviour : MonoBehaviour {
 
 	GameObject GetClosestEnemy(GameObject[] enemies2){
 		GameObject bestTarget = null;
-		float closestDistanceSqr = Mathf.Infinity;
+		float closestDistance = Mathf.Infinity;
 		Vector3 currentPosition = transform.position;
 
 		// Dead units are skipped. An empty or all-dead array returns null and leaves target
 		// unchanged.
 		foreach (GameObject potentialTarget in enemies2) {
-			float dSqrToTarget = Vector3.Distance (potentialTarget.transform.position, currentPosition);
+			float distanceToTarget = Vector3.Distance (potentialTarget.transform.position, currentPosition);
 			
-			if (dSqrToTarget < closestDistanceSqr && !potentialTarget.GetComponent<AIBehaviour>().dead) {
+			if (distanceToTarget < closestDistance && !potentialTarget.GetComponent<AIBehaviour>().dead) {
 				bestTarget = potentialTarget;
-				closestDistanceSqr = dSqrToTarget;
+				closestDistance = distanceToTarget;
 			}
 		}
 		if (bestTarget != null) {
