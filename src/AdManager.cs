@@ -16,11 +16,11 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
 	/// Remembers which reward the pending video is for. Only "gold", "troops" and "multiply" grant
 	/// anything.
 	/// </summary>
-	string rewad;
+	string pendingReward;
 
-	bool adwatched1;
-	bool adwatched2;
-	bool adwatched3;
+	bool goldAdWatched;
+	bool troopsAdWatched;
+	bool multiplyAdWatched;
 
 
 	bool failedload;
@@ -28,9 +28,9 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
 	void Start () {
 		//initial
 
-		adwatched1 = false;
-		adwatched2 = false;
-		adwatched3 = false;
+		goldAdWatched = false;
+		troopsAdWatched = false;
+		multiplyAdWatched = false;
 
 		failedload = false;
 
@@ -53,31 +53,31 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
 			yield return null;
 
 			/**ad gives gold reward**/
-			if (adwatched1) {
+			if (goldAdWatched) {
 				GameManager.instance.currentMoney += GameManager.instance.rwgold;
 				GameManager.instance.watchadBtngold.SetActive (false);
 
-				adwatched1 = false;
+				goldAdWatched = false;
 			}
 
 			/**ad gives unit reward**/
-			if (adwatched2) {
+			if (troopsAdWatched) {
 				// Raises the troop cap of the current mission only.
 				GameManager.instance.maxTroops [GameManager.instance.currentMis] += GameManager.instance.rwtroops;
 				GameManager.instance.watchAdBtnTroops.SetActive (false);
 
-				adwatched2 = false;
+				troopsAdWatched = false;
 			}
 
 			/**ad multiplies score results**/
-			if (adwatched3) {
+			if (multiplyAdWatched) {
 				// The text shows reward plus the ad bonus, but only rewardfromad is added to the
 				// saved Diamonds here.
 				GameManager.instance.earnedTxt.text = "+ " + (GameManager.instance.reward + GameManager.instance.rewardfromad);
 				PlayerPrefs.SetInt ("Diamonds", PlayerPrefs.GetInt ("Diamonds")+ GameManager.instance.rewardfromad);
 				GameManager.instance.watchAdMultiply.SetActive (false);
 
-				adwatched3 = false;
+				multiplyAdWatched = false;
 			}
 
 			/**player fails to load ad for a set amount of time**/
@@ -96,7 +96,7 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
 	/** JUST IN CASE...this is the function in the appodeal package that will allow the user to show the ad from the package**/
 	public void LoadRewardBasedAd(string scenario){
 		// The scenario is stored even when no video is loaded, in which case nothing is shown.
-		rewad = scenario;
+		pendingReward = scenario;
 		/**check if package is loaded then show the ad to the user**/
 		if (Appodeal.isLoaded(Appodeal.REWARDED_VIDEO)){
 			Appodeal.show(Appodeal.REWARDED_VIDEO);
@@ -124,14 +124,14 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
     public void onRewardedVideoClosed(bool finished) { print("Video closed"); }
 	public void onRewardedVideoFinished(int amount,string name) { 
 
-		if(rewad == "gold" ){
-			adwatched1 = true;
+		if(pendingReward == "gold" ){
+			goldAdWatched = true;
 		}
-		if (rewad == "troops") {
-			adwatched2 = true;
+		if (pendingReward == "troops") {
+			troopsAdWatched = true;
 		}	
-		if(rewad == "multiply"){
-			adwatched3 = true;
+		if(pendingReward == "multiply"){
+			multiplyAdWatched = true;
 		}
 
 	}
