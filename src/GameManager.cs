@@ -95,7 +95,6 @@ public class GameManager : MonoBehaviour {
 
 	public enum GameState  {Playing, GameOver, BeforePlay};
 	public GameState myGameState;
-	Vector2 mouse;
 	int currentTroop;
 	private GameObject mainCam;
 	AudioSource audioSource;
@@ -111,7 +110,7 @@ public class GameManager : MonoBehaviour {
         "Миссия 11 : Новые Земли", "Миссия 12 : Сопротивление", "Миссия 13 : Мертвый снег", "Миссия 14 : Сила", "Миссия 15 : корона",
         "Миссия 16 : Стрелки дождь", "Миссия 17 : вызов", "Миссия 18 : копье", "Миссия 19 : треугольник", "Миссия 20 : треугольник"
     };
-    private bool tudisiudi;
+    private bool panelGoOpen;
 	private bool canplay = true;
 	private bool humanspawn = true;
 	private static int adcounter;
@@ -214,7 +213,6 @@ public class GameManager : MonoBehaviour {
 		}
 
 		if (Input.GetMouseButtonDown(0)){
-			mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 				// Clicks that land on UI do not place troops.
 				if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId)) 
 			{	
@@ -239,7 +237,7 @@ public class GameManager : MonoBehaviour {
 							{
 								++troopsonField;
 								currentMoney -= prices[currentTroop];
-								GameObject g = Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
+								Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
 								audioSource.PlayOneShot(pop);
 							}
                         }
@@ -249,7 +247,7 @@ public class GameManager : MonoBehaviour {
 							{
 								++troopsonField;
 								currentMoney -= prices[currentTroop];
-								GameObject g = Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
+								Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
 								audioSource.PlayOneShot(pop);
 							}
                         }
@@ -260,7 +258,7 @@ public class GameManager : MonoBehaviour {
 						{
 							++orcsInField;
 							orcCurrentMoney -= orcprices[currentTroop];
-							GameObject g = Instantiate(spawntroop, pos,new Quaternion(0,0,0,0));
+							Instantiate(spawntroop, pos,new Quaternion(0,0,0,0));
 							audioSource.PlayOneShot(pop);
 						}
 					}
@@ -563,8 +561,8 @@ public class GameManager : MonoBehaviour {
             case "panelgo":
             parodomasis.SetActive(false);
 			// Each press alternates between the "Go" and "back" animations.
-			tudisiudi = !tudisiudi;
-            if (tudisiudi)
+			panelGoOpen = !panelGoOpen;
+            if (panelGoOpen)
             {
                 panelGo.GetComponent<Animator>().Play("Go");
             }
